@@ -1,0 +1,24 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// At night it spawns enemies. Its highlight zone shows the neighbouring towers, whose archers it
+/// unlocks.
+/// </summary>
+public class VillageTile : Tile
+{
+    [SerializeField] private SpawnerData spawner;
+
+	public override IEnumerator TriggerBadSide()
+	{
+		// This is not yielded, so the base feedback does not play.
+		base.TriggerBadSide();
+		yield return spawner.SpawnCo(ParentHex);
+	}
+
+	public override List<Hex> GetHighlightZone(Hex hexOverride)
+	{
+		return GetManyHighlightZone<BasicTowerTile>(hexOverride);
+	}
+}
