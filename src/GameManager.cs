@@ -116,7 +116,7 @@ public class GameManager : MonoBehaviour
         {
             ChooseNextPortalArea(notify: false);
         }
-        Map.Instance.DisableOutlines(force: true);
+        Map.Instance.DisableOutlines(isGateWay: true);
         foreach (var hex in CurrentPortals)
         {
             if (!hex.Tile.IsFlipped) hex.Tile.Flip();
@@ -207,8 +207,8 @@ public class GameManager : MonoBehaviour
         if (notify)
         {
             OnPortalsSelected?.Invoke();
-            Map.Instance.DisableOutlines(force: true);
-            Map.Instance.EnableOutlines(Color.white, CurrentPortals.ToList(), force: true);
+            Map.Instance.DisableOutlines(isGateWay: true);
+            Map.Instance.EnableOutlines(Color.white, CurrentPortals.ToList(), isGateway: true);
         }
     }
 
