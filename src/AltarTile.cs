@@ -13,9 +13,7 @@ public class AltarTile : Tile
 
     public override IEnumerator TriggerGoodSide()
     {
-        // This call only builds the base coroutine without running it, so the good-side feedback
-        // never plays here.
-        base.TriggerGoodSide();
+        yield return base.TriggerGoodSide();
         
         // Adjacent portal weight
         for (int a = 0; a < ParentHex.neighbors.Length; a++)
@@ -34,7 +32,7 @@ public class AltarTile : Tile
 
     public override IEnumerator TriggerBadSide()
     {
-        base.TriggerBadSide();
+        yield return base.TriggerBadSide();
         foreach(Enemy e in Enemy.ActiveEnemies)
         {
             e.Speed.AddModifier(this, AdditionalSpeed);

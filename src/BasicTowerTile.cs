@@ -47,12 +47,14 @@ public class BasicTowerTile : Tile
     {
         OnDamageUpgrade?.PlayFeedbacks();
         DamageLevel++;
+        UpdateArchers();
     }
 
     public void UpgradeSpeed()
     {
         OnSpeedUpgrade?.PlayFeedbacks();
         SpeedLevel++;
+        UpdateArchers();
     }
 
     void UpdateArchers()
@@ -83,8 +85,7 @@ public class BasicTowerTile : Tile
 
     public override IEnumerator TriggerBadSide()
     {
-        // This is not yielded, so only the spawn coroutine actually runs.
-        base.TriggerBadSide();
+        yield return base.TriggerBadSide();
         yield return spawner.SpawnCo(ParentHex);
     }
 }

@@ -13,8 +13,7 @@ public class ChurchTile : Tile
 
     public override IEnumerator TriggerGoodSide()
     {
-        // This is not yielded, so the base feedback does not play.
-        base.TriggerGoodSide();
+        yield return base.TriggerGoodSide();
         
         // Adjacent portal weight
         for (int a = 0; a < ParentHex.neighbors.Length; a++)
@@ -31,7 +30,7 @@ public class ChurchTile : Tile
 
     public override IEnumerator TriggerBadSide()
     {
-        base.TriggerBadSide();
+        yield return base.TriggerBadSide();
         // The coroutine ends only after the spawn sequence finishes.
         yield return spawner.SpawnCo(ParentHex);
     }

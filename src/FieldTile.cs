@@ -17,8 +17,7 @@ public class FieldTile : Tile
 
 	public override IEnumerator TriggerBadSide()
 	{
-		// This is not yielded, so only the spawn runs.
-		base.TriggerBadSide();
+		yield return base.TriggerBadSide();
 		yield return spawner.SpawnCo(ParentHex);
 	}
 }

@@ -18,8 +18,7 @@ public class ForestTile : Tile
 
     public override IEnumerator TriggerBadSide()
 	{
-		// This is not yielded, so the base feedback does not play.
-		base.TriggerBadSide();
+		yield return base.TriggerBadSide();
 	    yield return spawner.SpawnCo(ParentHex);
     }
 }

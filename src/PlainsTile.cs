@@ -7,8 +7,7 @@ public class PlainsTile : Tile
 
 	public override IEnumerator TriggerBadSide()
 	{
-		// This is not yielded, so only the spawner coroutine runs.
-		base.TriggerBadSide();
+		yield return base.TriggerBadSide();
 		yield return spawner.SpawnCo(ParentHex);
 	}
 }

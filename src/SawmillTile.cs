@@ -25,8 +25,7 @@ public class SawmillTile : Tile
 
 	public override IEnumerator TriggerBadSide()
 	{
-		// This is not yielded, so the base feedback does not play.
-		base.TriggerBadSide();
+		yield return base.TriggerBadSide();
 		foreach(Enemy e in Enemy.ActiveEnemies)
 		{
 			// Only enemies active right now are boosted.
