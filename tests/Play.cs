@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Drives the game as the start does: the scene, frames and device events.</summary>
 public static class Play
@@ -14,7 +16,9 @@ public static class Play
         return scene;
     }
 
-    public static void Wait(float seconds) => Program.Play("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+    public static void Wait(float seconds) => Program.Play("wait " + seconds.ToString(CultureInfo.InvariantCulture));
+
+    public static void Event(string line) => Program.Play(line);
 
     /// <summary>Moves the pointer over a world point, through the camera's projection.</summary>
     public static void Point(Vector3 world)
@@ -27,16 +31,66 @@ public static class Play
         Program.Play(FormattableString.Invariant($"mouse {x} {y}"));
     }
 
-    public static List<Tile> HandTiles() => PlayerHand.Instance.GetComponentsInChildren<HandSlotFollower>()
-        .Select(f => f.HeldTile).Where(t => t != null).ToList();
+    public static void PointAtSlot(int slot) => Point(PlayerHand.Instance.GetComponentInChildren<HandSlots>()[slot].position);
 
-    public static T Field<T>(object target, string name)
+    public static Hex[] Hexes() => Map.Instance.GetComponentsInChildren<Hex>();
+
+    public static List<HandSlotFollower> Followers() => PlayerHand.Instance.GetComponentsInChildren<HandSlotFollower>().ToList();
+
+    /// <summary>The tiles in the hand, slot by slot.</summary>
+    public static List<Tile> HandTiles()
     {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) return (T)field.GetValue(target);
-        }
-        throw new System.MissingFieldException(name);
+        var slots = PlayerHand.Instance.GetComponentInChildren<HandSlots>();
+        return Enumerable.Range(0, slots.ActiveSlots).Select(i => PlayerHand.Instance.GetTileInSlot(slots[i])).Where(t => t != null).ToList();
     }
+
+    /// <summary>Lays a new tile of the prefab on a hex, as PlayerHand does on a release over a zone.</summary>
+    public static T Install<T>(Scene scene, int index) where T : Tile
+    {
+        var hex = Hexes()[index];
+        var tile = UnityEngine.Object.Instantiate(scene.Tiles.OfType<T>().First());
+        hex.InstallTile(tile);
+        Map.Instance.TriggerNewBuildZones();
+        PlayerHand.Instance.OnTileInstalled?.Invoke(hex);
+        Wait(0.2f);
+        return tile;
+    }
+
+    /// <summary>Runs frames until the game manager raises the start of the phase.</summary>
+    public static void Until(GameManager.Phase phase, float maxSeconds = 60)
+    {
+        bool raised = false;
+        Action<GameManager.Phase> listener = p => raised |= p == phase;
+        GameManager.Instance.OnPhaseStart += listener;
+        for (int i = 0; i < maxSeconds * 60 && !raised; i++) Engine.RunFrame();
+        GameManager.Instance.OnPhaseStart -= listener;
+        Assert.True(raised, "no " + phase);
+    }
+
+    public static float Opacity(MeshRenderer renderer)
+    {
+        var block = new MaterialPropertyBlock();
+        renderer.GetPropertyBlock(block);
+        return block.GetFloat(Shader.PropertyToID("_Opacity"));
+    }
+
+    public static float[] Outline(Hex hex, bool gateway = false) =>
+        (gateway ? hex.outlineGateways : hex.outlineRoot).GetComponentsInChildren<MeshRenderer>(true).Select(Opacity).ToArray();
+
+    public static T Field<T>(object target, string name) => (T)Member(target, name).GetValue(target);
+
+    public static void SetField(object target, string name, object value) => Member(target, name).SetValue(target, value);
+
+    static FieldInfo Member(object target, string name)
+    {
+        for (var type = target as Type ?? target.GetType(); type != null; type = type.BaseType)
+        {
+            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null) return field;
+        }
+        throw new MissingFieldException(name);
+    }
+
+    public static object Call(object target, string method, params object[] args) =>
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
 }
