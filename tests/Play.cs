@@ -91,6 +91,8 @@ public static class Play
         throw new MissingFieldException(name);
     }
 
+    public static void SetProperty(object target, string name, object value) => target.GetType().GetProperty(name).SetValue(target, value);
+
     public static object Call(object target, string method, params object[] args) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
 }
