@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles
         {
-            get => rotation.eulerAngles;
             set => rotation = Quaternion.Euler(value);
         }
 
