@@ -125,7 +125,7 @@ public class DayTests
         Assert.InRange(rig.position.z, 49.9f, 50.1f);
         Play.Event("key A 10");
         Play.Event("key UpArrow 10");
-        Assert.Equal(new Vector3(0, 0, 60).ToString(), rig.position.ToString());
+        Play.Near(new Vector3(0, 0, 60), rig.position);
 
         Play.Event("key Escape");
         Assert.True(Engine.QuitRequested);

@@ -134,7 +134,6 @@ public class NightTests
     public void AtDaybreakTilesPayOutAndANewHandIsDealt()
     {
         var scene = Play.Start();
-        var hexes = Play.Hexes();
         Play.Install<FieldTile>(scene, 39);
         Play.Install<WindmillTile>(scene, 48);
         var forest = Play.Install<ForestTile>(scene, 41);

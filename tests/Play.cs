@@ -33,6 +33,8 @@ public static class Play
 
     public static void PointAtSlot(int slot) => Point(PlayerHand.Instance.GetComponentInChildren<HandSlots>()[slot].position);
 
+    public static void Near(Vector3 expected, Vector3 actual) => Assert.InRange(Vector3.Distance(expected, actual), 0, 0.01f);
+
     public static Hex[] Hexes() => Map.Instance.GetComponentsInChildren<Hex>();
 
     public static List<HandSlotFollower> Followers() => PlayerHand.Instance.GetComponentsInChildren<HandSlotFollower>().ToList();
@@ -78,8 +80,6 @@ public static class Play
         (gateway ? hex.outlineGateways : hex.outlineRoot).GetComponentsInChildren<MeshRenderer>(true).Select(Opacity).ToArray();
 
     public static T Field<T>(object target, string name) => (T)Member(target, name).GetValue(target);
-
-    public static void SetField(object target, string name, object value) => Member(target, name).SetValue(target, value);
 
     static FieldInfo Member(object target, string name)
     {

@@ -57,9 +57,9 @@ public class StartTests
         Scene.Build(1);
         var hexes = Play.Hexes();
 
-        Assert.Equal(new Vector3(0, 0, 0).ToString(), hexes[0].transform.position.ToString());
-        Assert.Equal(new Vector3(4.33f, 0, 7.5f).ToString(), hexes[9].transform.position.ToString());
-        Assert.Equal(new Vector3(34.64f, 0, 30f).ToString(), hexes[40].transform.position.ToString());
+        Play.Near(new Vector3(0, 0, 0), hexes[0].transform.position);
+        Play.Near(new Vector3(4.33f, 0, 7.5f), hexes[9].transform.position);
+        Play.Near(new Vector3(34.64f, 0, 30f), hexes[40].transform.position);
         Assert.Equal("(1, -6, 5)", HexCoordinates.FromOffsetCoordinates(3, 5).ToString());
         Assert.Equal("(2, -6, 4)", hexes[40].coordinates.ToString());
     }

@@ -49,8 +49,6 @@ namespace UnityEngine
             float angle = MathF.Acos(cos) * Mathf.Rad2Deg;
             return Dot(axis, Cross(from, to)) < 0 ? -angle : angle;
         }
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Quaternion
