@@ -53,6 +53,7 @@ public class Archer : MonoBehaviour
     private void OnDestroy()
     {
         GameManager.Instance.OnPhaseStart -= OnPhaseStart;
+        currentTargets.Remove(this);
     }
 
     private void OnPhaseStart(GameManager.Phase phase)

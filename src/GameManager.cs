@@ -56,6 +56,11 @@ public class GameManager : MonoBehaviour
         CurrentPhase = Phase.Day;
     }
 
+    void OnDestroy()
+    {
+        Enemy.OnEnemyRemoved -= OnEnemyRemoved;
+    }
+
     public IEnumerator AddRandomTilesToHand(int freeCount, int paidCount)
     {
         // Create bags to decide the random

@@ -25,13 +25,12 @@ public class HandSlots : MonoBehaviour
 
     public void SetSlotCount(int count)
     {
-        // Only a warning: ActiveSlots still takes the larger count, so LayoutSlots would index
-        // past the list.
+        // Only a warning: ActiveSlots is capped at the slots there are.
         if (count > Slots.Count)
         {
             Debug.LogWarning("too many slots required");
         }
-        ActiveSlots = count;
+        ActiveSlots = Mathf.Min(count, Slots.Count);
         for (int i = 0; i < Slots.Count; i++)
         {
             Slots[i].gameObject.SetActive(count > i);

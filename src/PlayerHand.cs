@@ -50,6 +50,7 @@ public class PlayerHand : MonoBehaviour
     public bool SetActiveTile(Transform slot)
     {
         int slotIndex = slot.GetSiblingIndex();
+        if (slotIndex >= CurrentHand.Count) return false;
         HandSlotFollower holder = CurrentHand[slotIndex];
         Tile tile = holder.HeldTile;
         // Gold is only checked here, not spent; a failed check leaves the tile in its slot.

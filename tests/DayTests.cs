@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -85,6 +87,36 @@ public class DayTests
         Assert.Equal(5, (int)GameManager.Instance.TilesLeftToPlace);
         var slot = PlayerHand.Instance.GetComponentInChildren<HandSlots>()[2].position;
         Assert.InRange(Vector3.Distance(tile.transform.position, slot), 0, 0.1f);
+    }
+
+    [Fact]
+    public void SlotsReservedBeyondTheHandOrTheRowLeaveTheHandWorking()
+    {
+        var scene = Scene.Build(1);
+        while (Play.HandTiles().Count == 0) Engine.RunFrame();
+        var stdout = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            // The dealing has laid out five slots; a click on the last, still empty, takes nothing.
+            Play.PointAtSlot(4);
+            Play.Event("down");
+            Play.Event("up");
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        Assert.DoesNotContain("Error", log.ToString());
+        Assert.False(MouseInput.Instance.IsHandTileActive);
+
+        Play.Wait(1);
+        PlayerHand.Instance.Add(scene.Tiles.First(), 0, 9);
+        Play.Wait(1);
+        var slots = PlayerHand.Instance.GetComponentInChildren<HandSlots>();
+        Assert.Equal(8, slots.ActiveSlots);
+        Assert.InRange(Vector3.Distance(Play.HandTiles()[5].transform.position, slots[5].position), 0, 0.1f);
     }
 
     [Fact]
