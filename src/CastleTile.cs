@@ -46,7 +46,7 @@ public class CastleTile : Tile
 
         OnDamageFeedback?.PlayFeedbacks();
         currentHealth.Value -= amount;
-        if ((int)currentHealth <= 0)
+        if (currentHealth.Value <= 0)
         {
             GameManager.Instance.GameOver();
         }

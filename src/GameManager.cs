@@ -152,7 +152,7 @@ public class GameManager : MonoBehaviour
     {
         if (NavMesh.SamplePosition(CurrentPortals.Random().RandomPointOnHex(), out var hit, 4f, NavMesh.AllAreas))
         {
-            var enemyInstance = Instantiate(enemyDatabase.Random(), hit.position, Quaternion.identity);
+            Instantiate(enemyDatabase.Random(), hit.position, Quaternion.identity);
         }
         else
         {

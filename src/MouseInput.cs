@@ -36,7 +36,7 @@ public class MouseInput : MonoBehaviour
         Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, float.MaxValue, searchLayers);
 
         {
-            Hex hex = hit.collider?.GetComponentInParent<Hex>() ?? null;
+            Hex hex = hit.collider?.GetComponentInParent<Hex>();
             SetHoveredHex(hex);
         }
 
