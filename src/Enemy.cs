@@ -89,7 +89,7 @@ public class Enemy : MonoBehaviour
             float distance = Vector3.Distance(transform.position, Map.Instance.CastleHex.transform.position);
             // Within this distance of the castle hex centre, walking ends and the bomb run starts;
             // return keeps the stuck check from also running this frame.
-            if (4.330127f >= distance)
+            if (HexMetrics.innerRadius >= distance)
             {
                 StartCoroutine(Bomb());
                 return;

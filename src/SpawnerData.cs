@@ -30,7 +30,7 @@ public class SpawnerData : ScriptableObject
                 Debug.LogError("Couldn't place enemy on board");
             }
             // Short gap between spawns staggers them visually.
-            yield return MMCoroutine.WaitFor(0.05f);
+            yield return MMCoroutine.WaitFor(GameManager.TinyWait);
         }
     }
 }
