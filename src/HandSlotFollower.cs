@@ -40,10 +40,10 @@ public class HandSlotFollower : MonoBehaviour
             Debug.LogError("no tile to detach");
             return null;
         }
-        var savedCopy = heldTile;
+        var tile = heldTile;
         heldTile.transform.SetParent(null);
         heldTile = null;
-        return savedCopy;
+        return tile;
     }
 
     public void SetOffset(bool isOffset, float direction = 1)

@@ -40,12 +40,12 @@ public class HandSlots : MonoBehaviour
 
     void LayoutSlots()
     {
-        float padding = HexMetrics.innerRadius * 2f + this.padding;
+        float spacing = HexMetrics.innerRadius * 2f + padding;
         // Centres the row on the parent: with 3 slots and spacing s, positions are -s, 0, +s.
-        float totalSize = -padding * ((ActiveSlots - 1) / 2f);
+        float start = -spacing * ((ActiveSlots - 1) / 2f);
         for (int i = 0; i < ActiveSlots; i++)
         {
-            Slots[i].transform.localPosition = new Vector3(totalSize + padding * i, 0, 0);
+            Slots[i].transform.localPosition = new Vector3(start + spacing * i, 0, 0);
         }
     }
 

@@ -184,7 +184,7 @@ public class Hex : MonoBehaviour
     IEnumerator FadeOutline(List<int> destinations, bool isGateway)
     {
         OutlineHolder holder;
-        holder.di = this;
+        holder.hex = this;
         holder.targets = isGateway ? outlines_gateway : outlines_normal;
 
         float startTime = Time.time;
@@ -222,7 +222,7 @@ public class Hex : MonoBehaviour
 
     struct OutlineHolder
     {
-        public Hex di;
+        public Hex hex;
         public MeshRenderer[] targets;
     }
 

@@ -47,10 +47,10 @@ public class MouseFollower : MonoBehaviour
             Debug.LogError("no tile to detach");
             return null;
         }
-        Tile leaveMe = heldTile;
+        Tile tile = heldTile;
         heldTile.transform.SetParent(null);
         heldTile = null;
-        return leaveMe;
+        return tile;
     }
 
 
